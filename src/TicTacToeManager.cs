@@ -85,8 +85,7 @@ public class TicTacToeManager : MonoBehaviour
         switch (player)
         {
             case 0:
-                if (emptySprite != null)
-                    cellImage.sprite = emptySprite;
+                cellImage.sprite = emptySprite;
                 break;
             case 1:
                 cellImage.sprite = xSprite;

@@ -127,6 +127,8 @@ public class GameTests
     public void PlayAgainStartsANewRoundWithXFirst()
     {
         TicTacToeManager game = StartGame();
+        // Without an empty-cell sprite a new round must still clear the X and O images.
+        game.emptySprite = null;
         Play(0);
         game.playAgainButton.Click();
         Assert.Equal(" X  .  . \n .  O  . \n .  .  . ", Program.Board());

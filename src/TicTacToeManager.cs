@@ -136,7 +136,7 @@ public class TicTacToeManager : MonoBehaviour
     int GetBestMove()
     {
         // 1. Проверяем, может ли ИИ победить на этом ходу
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < gameBoard.Length; i++)
         {
             if (gameBoard[i] == 0)
             {
@@ -153,7 +153,7 @@ public class TicTacToeManager : MonoBehaviour
         }
 
         // 2. Проверяем, нужно ли блокировать игрока
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < gameBoard.Length; i++)
         {
             if (gameBoard[i] == 0)
             {
@@ -185,7 +185,7 @@ public class TicTacToeManager : MonoBehaviour
         // board before the opponent is called.
         do
         {
-            randomMove = Random.Range(0, 9);
+            randomMove = Random.Range(0, gameBoard.Length);
         } while (gameBoard[randomMove] != 0);
 
         return randomMove;
